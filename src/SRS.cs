@@ -93,6 +93,7 @@ namespace QuestionAdder {
         private void _SaveSRS() {
             try {
                 TextWriter tr = new StreamWriter(fStream, Encoding.Unicode);
+                tr.NewLine = "\r\n";
                 tr.WriteLine("SRS");
                 tr.WriteLine(this.currentRepetitionID.ToString());
                 foreach (DataField d in this.deck) {
