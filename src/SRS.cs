@@ -168,7 +168,7 @@ namespace QuestionAdder {
                 byte[] buffer = new byte[12];
                 byte[] SRShd = new byte[] { 0xff, 0xfe, 0x53, 0x00, 0x52, 0x00, 0x53, 0x00, 0x0d, 0x00, 0x0a, 0x00 };
                 byte[] XMLhd = new byte[] { 0xff, 0xfe, 0x3c, 0x00, 0x3f, 0x00, 0x78, 0x00, 0x6d, 0x00, 0x6c, 0x00 };
-                fs.Read(buffer, 0, 12);
+                fs.Read(buffer, 0, buffer.Length);
                 fs.Position = 0;
                 if (CompareArray(buffer, SRShd)) {
                     //SRS File.
@@ -190,8 +190,7 @@ namespace QuestionAdder {
 
         //This function should never need to be called, since I'm considering an SRS file to always exist, even if not seen.
         public static SRSQuestionsClass CreateNew() {
-            SRSQuestionsClass s = new SRSQuestionsClass();
-            return s;
+            return new SRSQuestionsClass();
         }
 
         #endregion
