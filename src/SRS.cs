@@ -110,8 +110,8 @@ namespace QuestionAdder {
 
             try {
                 TextReader tr = new StreamReader(fStream);
-                XmlSerializer r = new XmlSerializer(typeof(SRSQuestionsClass));
-                SRSQuestionsClass newSet = (SRSQuestionsClass)r.Deserialize(tr);
+                XmlSerializer serializer = new XmlSerializer(typeof(SRSQuestionsClass));
+                SRSQuestionsClass newSet = (SRSQuestionsClass)serializer.Deserialize(tr);
                 newSet.fType = FileType.XML;
                 return newSet;
             }
@@ -124,8 +124,8 @@ namespace QuestionAdder {
         private void _SaveXML(FileStream fStream) {
             try {
                 TextWriter tr = new StreamWriter(fStream, Encoding.Unicode);
-                XmlSerializer r = new XmlSerializer(typeof(SRSQuestionsClass));
-                r.Serialize(tr, this);
+                XmlSerializer serializer = new XmlSerializer(typeof(SRSQuestionsClass));
+                serializer.Serialize(tr, this);
             }
             catch (Exception ex) {
                 throw ex;
